@@ -80,8 +80,7 @@ namespace RegCompact.NET
 				{
 					Outcome = "Error: " + Error.Message;
 				}
-				if (!IsDisposed)
-					Outcomes.Items.Add(Current.Name + " - " + Outcome);
+				Outcomes.Items.Add(Current.Name + " - " + Outcome);
 			}
 		}
 
