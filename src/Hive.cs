@@ -22,6 +22,10 @@ namespace RegCompact.NET
 		// The Drive Letter Path Of The Hive File
 		public readonly String Path;
 
+		// The Live Hive's Root Key And Its Subkey There
+		private RegistryKey Root;
+		private String Key;
+
 
 		//*******************************************************************
 		// CONSTRUCTORS
@@ -47,7 +51,9 @@ namespace RegCompact.NET
 
 			// A User Hive Belongs To Its SID, Classes Hives Included
 			String[] Parts = name.Split(new char[] { '\\' }, 4);
-			User = (Parts[2].ToUpper() == "USER") ? Parts[3] : "SYSTEM";
+			Root = (Parts[2].ToUpper() == "USER") ? Registry.Users : Registry.LocalMachine;
+			Key = Parts[3];
+			User = (Root == Registry.Users) ? Key : "SYSTEM";
 			if (User.EndsWith("_Classes"))
 				User = User.Substring(0, User.Length - "_Classes".Length);
 		}
@@ -67,8 +73,6 @@ namespace RegCompact.NET
 			RewriteCallback callback
 			)
 		{
-			String[] Parts = Name.Split(new char[] { '\\' }, 4);
-			RegistryKey Root = (Parts[2].ToUpper() == "USER") ? Registry.Users : Registry.LocalMachine;
 			String NewPath = Path + ".new";
 
 			// Load The Copy, Made Empty When New
@@ -78,7 +82,7 @@ namespace RegCompact.NET
 
 			try
 			{
-				CopyKey(Root.OpenSubKey(Parts[3]), Registry.Users.OpenSubKey("RegCompact.NET", true), callback);
+				CopyKey(Root.OpenSubKey(Key), Registry.Users.OpenSubKey("RegCompact.NET", true), callback);
 			}
 			finally
 			{
