@@ -76,7 +76,7 @@ public class DeviceFileMapperDevice
 		String NewPath = path.ToLower();
 		
 		// Standard Way
-		if (NewPath.Length >= Path.Length)
+		if (NewPath.Length > Path.Length && NewPath[Path.Length] == '\\')
 			if (Path == NewPath.Substring(0, Path.Length))
 				return Name + @"\" + path.Substring(Path.Length + 1, path.Length-(Path.Length+1));
 

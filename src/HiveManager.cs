@@ -60,17 +60,14 @@ namespace RegCompact.NET
 			) 
 		{ 
 
-			// Any failure opening the key chain, such as a missing subkey making OpenSubKey return
+			// Any failure opening the key path, such as a missing subkey making OpenSubKey return
 			// null, lands in the outer catch and is shown to the user; hives added before the
 			// failure stay in the collection.
 			try
 			{ 
 				// Open The Hive List
 				RegistryKey HiveList = Registry.LocalMachine
-					.OpenSubKey("SYSTEM")
-					.OpenSubKey("CurrentControlSet")
-					.OpenSubKey("Control")
-					.OpenSubKey("hivelist")
+					.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\hivelist")
 					;
 
 				// Loop For All String Value Names
@@ -99,6 +96,9 @@ namespace RegCompact.NET
 							// Exception, Continue On [Invalid Hive]
 						}
 				}
+
+				// Close The Hive List
+				HiveList.Close();
 			} catch (Exception Error) {
 
 				// Inform The User

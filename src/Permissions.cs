@@ -32,6 +32,8 @@ namespace RegCompact.NET
 		public static extern int OpenProcessToken(    int ProcessHandle,    int DesiredAccess,    ref int tokenhandle);
 		[DllImport("kernel32.dll", CharSet=CharSet.Auto)]
 		public static extern int GetCurrentProcess();
+		[DllImport("kernel32.dll", CharSet=CharSet.Auto)]
+		public static extern int CloseHandle(int handle);
 
 		[DllImport("advapi32.dll", CharSet=CharSet.Auto)] public static extern int LookupPrivilegeValue(
 			String lpsystemname,    
@@ -75,20 +77,27 @@ namespace RegCompact.NET
 			  if (success == 0)
 			  throw new Exception("OpenProcessToken For Privilege <" + privilege + "> Failed");
 
-			  success = LookupPrivilegeValue(null, privilege, ref RestorePrivilegeLuid); 
-			  if (success == 0)
-				  throw new Exception("LookupPrivilegeValue For Privilege <" + privilege + "> Failed");
+			  try
+			  {
+				  success = LookupPrivilegeValue(null, privilege, ref RestorePrivilegeLuid); 
+				  if (success == 0)
+					  throw new Exception("LookupPrivilegeValue For Privilege <" + privilege + "> Failed");
 
-			  // Exactly one LUID/attribute pair follows, matching the single-entry struct layout.
-			  TP.PrivilegeCount = 1;
-			  TP.Attributes = SE_PRIVILEGE_ENABLED;
-			  TP.Luid = RestorePrivilegeLuid;
+				  // Exactly one LUID/attribute pair follows, matching the single-entry struct layout.
+				  TP.PrivilegeCount = 1;
+				  TP.Attributes = SE_PRIVILEGE_ENABLED;
+				  TP.Luid = RestorePrivilegeLuid;
 
-		      // AdjustTokenPrivileges can return nonzero even when the privilege was not assigned,
-		      // so success here does not prove the privilege is held.
-		      success = AdjustTokenPrivileges(tokenhandle, 0, ref TP, 1024, 0, 0);
-			  if (success == 0)
-				  throw new Exception("AdjustTokenPrivileges For Privilege <" + privilege + "> Failed");
+				  // AdjustTokenPrivileges can return nonzero even when the privilege was not assigned,
+				  // so success here does not prove the privilege is held.
+				  success = AdjustTokenPrivileges(tokenhandle, 0, ref TP, 1024, 0, 0);
+				  if (success == 0)
+					  throw new Exception("AdjustTokenPrivileges For Privilege <" + privilege + "> Failed");
+			  }
+			  finally
+			  {
+				  CloseHandle(tokenhandle);
+			  }
 		}
 
 		/// <summary>

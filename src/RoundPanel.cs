@@ -88,7 +88,8 @@ namespace RegCompact.NET
 
 			// The outer rectangle is painted in BackColorOutside so the corners outside the
 			// rounded path show the parent's color rather than the panel's.
-			e.Graphics.FillRectangle(new SolidBrush(this.BackColorOutside),0,0, this.Width, this.Height);
+			using (Brush myOutsideBrush = new SolidBrush(this.BackColorOutside))
+				e.Graphics.FillRectangle(myOutsideBrush,0,0, this.Width, this.Height);
 			
 			GraphicsPath myPath = new GraphicsPath();
 
@@ -120,6 +121,10 @@ namespace RegCompact.NET
 
 			e.Graphics.FillPath(myBrush, myPath);
 			e.Graphics.DrawPath(myPen, myPath);
+
+			myBrush.Dispose();
+			myPen.Dispose();
+			myPath.Dispose();
 		}
 
 		private void RoundPanel_Resize(object sender, System.EventArgs e)

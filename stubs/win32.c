@@ -54,6 +54,8 @@ int QueryDosDevice(const char *name, char *target, int max)
 
 int OpenProcessToken(int process, int access, int *token) { *token = 1; return 1; }
 
+int CloseHandle(int handle) { return handle != 0; }
+
 int LookupPrivilegeValue(const char *system, const char *name, LUID *luid)
 {
 	for (int i = 2; i < (int)(sizeof privileges / sizeof *privileges); i++)

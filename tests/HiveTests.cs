@@ -44,7 +44,7 @@ namespace RegCompact.NET.Tests
 			DeviceFileMapperDevice D = new DeviceFileMapperDevice("D:", @"\Device\HarddiskDmVolumes\PcDg0\Volume2");
 			Assert.Equal(@"C:\WINDOWS\Sam", C.MapPath(@"\DEVICE\HarddiskVolume1\WINDOWS\Sam"));
 			Assert.Equal(@"D:\Users\jo\NTUSER.DAT", D.MapPath(@"\Device\HarddiskDmVolumes\PcDg0\BlockVolume2\Users\jo\NTUSER.DAT"));
-			Assert.Equal("", C.MapPath(@"\Device\HarddiskVolume9\WINDOWS\Sam"));
+			Assert.Equal("", C.MapPath(@"\Device\HarddiskVolume10\WINDOWS\Sam"));
 			Assert.Equal("", D.MapPath(@"\Device\HarddiskDmVolumes\PcDg0\BlockVolume3\Users"));
 			Assert.Equal("", D.MapPath(@"\Device\HarddiskDmVolumes\PcDg0\Block\Users"));
 		}
