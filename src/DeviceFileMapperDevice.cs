@@ -45,10 +45,10 @@ public class DeviceFileMapperDevice
 		for (int i=0; i < this.Path.Length; i++)
 		{
 			// Check For Null
-			if (this.Path.Substring(i, 1)[0] == 0)
+			if (this.Path[i] == 0)
 			{
 				// Terminator Found, Store Terminated Path
-				this.Path = (i > 0) ? this.Path.Substring(0, i) : "";
+				this.Path = this.Path.Substring(0, i);
 				// The path is cut at the first embedded null character, so for
 				// "\device\harddiskvolume1\0\0" only "\device\harddiskvolume1" is kept and
 				// compared in MapPath.
@@ -78,14 +78,14 @@ public class DeviceFileMapperDevice
 		// Standard Way
 		if (NewPath.Length > Path.Length && NewPath[Path.Length] == '\\')
 			if (Path == NewPath.Substring(0, Path.Length))
-				return Name + @"\" + path.Substring(Path.Length + 1, path.Length-(Path.Length+1));
+				return Name + @"\" + path.Substring(Path.Length + 1);
 
 
 		// If A New Style Device Path, Must Also Check For Converted Version
 		if (
 			NewPath.Length >= @"\device\harddiskdmvolumes\".Length && Path.Length >= @"\device\harddiskdmvolumes\".Length
 			&& NewPath.Substring(0,@"\device\harddiskdmvolumes\".Length) == @"\device\harddiskdmvolumes\"
-			&& NewPath.Substring(0,@"\device\harddiskdmvolumes\".Length) == @"\device\harddiskdmvolumes\"
+			&& Path.Substring(0,@"\device\harddiskdmvolumes\".Length) == @"\device\harddiskdmvolumes\"
 			)
 			try
 			{ 
