@@ -73,18 +73,18 @@ public class DeviceFileMapperDevice
 		) 
 	{ 
 		// Convert The Path To Lower
-		String NewPath = path.ToLower();
+		String LowerPath = path.ToLower();
 		
 		// Standard Way
-		if (NewPath.Length > Path.Length && NewPath[Path.Length] == '\\')
-			if (Path == NewPath.Substring(0, Path.Length))
+		if (LowerPath.Length > Path.Length && LowerPath[Path.Length] == '\\')
+			if (Path == LowerPath.Substring(0, Path.Length))
 				return Name + @"\" + path.Substring(Path.Length + 1);
 
 
 		// If A New Style Device Path, Must Also Check For Converted Version
 		if (
-			NewPath.Length >= @"\device\harddiskdmvolumes\".Length && Path.Length >= @"\device\harddiskdmvolumes\".Length
-			&& NewPath.Substring(0,@"\device\harddiskdmvolumes\".Length) == @"\device\harddiskdmvolumes\"
+			LowerPath.Length >= @"\device\harddiskdmvolumes\".Length && Path.Length >= @"\device\harddiskdmvolumes\".Length
+			&& LowerPath.Substring(0,@"\device\harddiskdmvolumes\".Length) == @"\device\harddiskdmvolumes\"
 			&& Path.Substring(0,@"\device\harddiskdmvolumes\".Length) == @"\device\harddiskdmvolumes\"
 			)
 			try
@@ -94,13 +94,13 @@ public class DeviceFileMapperDevice
 				// Splitting "\device\harddiskdmvolumes\xdg\blockvolume2\windows" gives an empty
 				// first element, so index 4 is the volume part ("blockvolume2") and the file path
 				// starts at index 5.
-				String Volume = NewPath.Split(Delims)[4];
+				String Volume = LowerPath.Split(Delims)[4];
 				
 				// If A Device Volume
 				if (Volume.Substring(0,11) == "blockvolume")
 				{
 					// Convert Number
-					int A = int.Parse(Volume.Substring(11, Volume.Length-11));
+					int BlockVolumeNumber = int.Parse(Volume.Substring(11, Volume.Length-11));
 					
 					// Re Parse
 					Volume = Path.Split(Delims)[4].ToLower();
@@ -111,10 +111,10 @@ public class DeviceFileMapperDevice
 					if (Volume.Substring(0,6) == "volume")
 					{
 						// Convert Number
-						int B = int.Parse(Volume.Substring(6, Volume.Length-6));
+						int VolumeNumber = int.Parse(Volume.Substring(6, Volume.Length-6));
 
 						// If Match, Convert
-						if (A == B)
+						if (BlockVolumeNumber == VolumeNumber)
 						{
 							// Parse
 							String[] Parts = path.Split(Delims);
