@@ -100,7 +100,7 @@ public class DeviceFileMapperDevice
 				if (Volume.Substring(0,11) == "blockvolume")
 				{
 					// Convert Number
-					int BlockVolumeNumber = int.Parse(Volume.Substring(11, Volume.Length-11));
+					int BlockVolumeNumber = int.Parse(Volume.Substring(11));
 					
 					// Re Parse
 					Volume = Path.Split(Delims)[4].ToLower();
@@ -111,7 +111,7 @@ public class DeviceFileMapperDevice
 					if (Volume.Substring(0,6) == "volume")
 					{
 						// Convert Number
-						int VolumeNumber = int.Parse(Volume.Substring(6, Volume.Length-6));
+						int VolumeNumber = int.Parse(Volume.Substring(6));
 
 						// If Match, Convert
 						if (BlockVolumeNumber == VolumeNumber)
