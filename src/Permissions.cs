@@ -43,7 +43,7 @@ namespace RegCompact.NET
 		[DllImport("advapi32.dll", CharSet=CharSet.Auto)]
 		public static extern int AdjustTokenPrivileges(    int tokenhandle,    int disableprivs,
 			[MarshalAs(UnmanagedType.Struct)] ref TOKEN_PRIVILEGES Newstate,    int bufferlength,
-			int PreivousState,    int Returnlength);
+			int PreviousState,    int Returnlength);
 
 		[DllImport("advapi32.dll", CharSet=CharSet.Auto, SetLastError=true)] 
 		public static extern int RegLoadKey(
@@ -67,8 +67,8 @@ namespace RegCompact.NET
 			  TOKEN_PRIVILEGES TP;
 			  TP = new TOKEN_PRIVILEGES();
 			  
-			  LUID RestorePrivilegeLuid;
-			  RestorePrivilegeLuid = new LUID();
+			  LUID PrivilegeLuid;
+			  PrivilegeLuid = new LUID();
 
 			  // The token is opened with adjust and query rights; both flags are needed before
 			  // privileges can change.
@@ -79,14 +79,14 @@ namespace RegCompact.NET
 
 			  try
 			  {
-				  success = LookupPrivilegeValue(null, privilege, ref RestorePrivilegeLuid); 
+				  success = LookupPrivilegeValue(null, privilege, ref PrivilegeLuid); 
 				  if (success == 0)
 					  throw new Exception("LookupPrivilegeValue For Privilege <" + privilege + "> Failed");
 
 				  // Exactly one LUID/attribute pair follows, matching the single-entry struct layout.
 				  TP.PrivilegeCount = 1;
 				  TP.Attributes = SE_PRIVILEGE_ENABLED;
-				  TP.Luid = RestorePrivilegeLuid;
+				  TP.Luid = PrivilegeLuid;
 
 				  // AdjustTokenPrivileges can return nonzero even when the privilege was not assigned,
 				  // so success here does not prove the privilege is held.
