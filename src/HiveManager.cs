@@ -66,9 +66,7 @@ namespace RegCompact.NET
 			try
 			{ 
 				// Open The Hive List
-				RegistryKey HiveList = Registry.LocalMachine
-					.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\hivelist")
-					;
+				RegistryKey HiveList = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\hivelist");
 
 				// Loop For All String Value Names
 				String[] HiveValueNames = HiveList.GetValueNames();
