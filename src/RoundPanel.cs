@@ -94,22 +94,22 @@ namespace RegCompact.NET
 			GraphicsPath myPath = new GraphicsPath();
 
 			//top
-			myPath.AddLine(0x10, 0, x1 - 0x10, 0);
+			myPath.AddLine(16, 0, x1 - 16, 0);
 			// Each corner arc has a 16-pixel bounding box, so corners have an 8-pixel radius; a
 			// panel under 32 pixels in either dimension gives overlapping segments.
-			myPath.AddArc(x1 - 0x10, 0, 0x10, 0x10, -90f, 90f);
+			myPath.AddArc(x1 - 16, 0, 16, 16, -90f, 90f);
 
 			//right
-			myPath.AddLine(x1, 0x10, x1, y1 - 0x10);
-			myPath.AddArc(x1 - 0x10, y1 - 0x10, 0x10, 0x10, 0f, 90f);
+			myPath.AddLine(x1, 16, x1, y1 - 16);
+			myPath.AddArc(x1 - 16, y1 - 16, 16, 16, 0f, 90f);
 
 			// bottom
-			myPath.AddLine(x1 - 0x10, y1, 0x10, y1);
-			myPath.AddArc(0, y1 - 0x10, 0x10, 0x10, 90f, 90f);
+			myPath.AddLine(x1 - 16, y1, 16, y1);
+			myPath.AddArc(0, y1 - 16, 16, 16, 90f, 90f);
 
 			// left
-			myPath.AddLine(0, y1 - 0x10, 0, 0x10);
-			myPath.AddArc(0, 0, 0x10, 0x10, 180f, 90f);
+			myPath.AddLine(0, y1 - 16, 0, 16);
+			myPath.AddArc(0, 0, 16, 16, 180f, 90f);
 
 			myPath.CloseFigure();
 
